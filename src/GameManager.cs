@@ -440,6 +440,7 @@ public class GameManager : MonoBehaviour
         Time.timeScale = 1;
         scoreTextInGame.gameObject.SetActive(true);
         gameState = 1;
+        PlayerPrefs.SetInt("Tutorial", 1);
         txtTutorial.gameObject.SetActive(true);
         txtTutorial.text = "Now avoid the obstacles!";
         Destroy(txtTutorial, 4);

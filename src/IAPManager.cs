@@ -11,7 +11,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     public static string PRODUCT_1000_COINS = "1000coins";
     public static string PRODUCT_5000_COINS = "5000coins";
-    public static string PRODUCT_10000_COINS = "1000coins";
+    public static string PRODUCT_10000_COINS = "10000coins";
     public static string PRODUCT_NO_ADS = "noads";
 
 

@@ -9,7 +9,7 @@ public class NoSoundBtn : MonoBehaviour {
     // Use this for initialization
     void Start () {
         sound = checkIfSound();
-        AudioManager.instance.NoSound(!sound);
+        AudioManager.instance.NoSound(sound);
         NoSound(sound);
         btn.onClick.AddListener(changeSound);
     }
