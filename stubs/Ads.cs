@@ -5,11 +5,11 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static void Show(string placementId) => Console.WriteLine("Ad: " + placementId);
+        public static void Show(string placementId) => Console.WriteLine("Ad: " + placementId + " shown");
 
         public static class Banner
         {
-            public static void Show(string placementId) => Console.WriteLine("Ad: banner " + placementId);
+            public static void Show(string placementId) => Console.WriteLine("Ad: " + placementId + " shown");
             public static void Hide() => Console.WriteLine("Ad: banner hidden");
         }
     }

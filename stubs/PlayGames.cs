@@ -2,6 +2,7 @@
 // once, leaderboards are kept in memory and printed. Nothing goes to the network.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GooglePlayGames
 {
@@ -45,7 +46,7 @@ namespace UnityEngine
 
         public static void ShowLeaderboardUI()
         {
-            foreach (var b in boards) Console.WriteLine("Leaderboard " + b.Key + ": " + b.Value);
+            Console.WriteLine("Leaderboards: " + string.Join(", ", boards.Select(b => b.Key + " " + b.Value)));
         }
     }
 }

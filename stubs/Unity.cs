@@ -26,6 +26,7 @@ namespace UnityEngine
 
         public static void Frame(float length = 1 / 30f)
         {
+            SceneManager.Load();
             Time.deltaTime = length * Time.timeScale;
             Time.time += Time.deltaTime;
             var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
@@ -42,7 +43,6 @@ namespace UnityEngine
                 Object.Destroy(d.target);
             }
             Input.down = null;
-            SceneManager.Load();
         }
     }
 
@@ -347,7 +347,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => next = sceneName;
 
-        // At the end of the frame: every object goes and the scene is built again.
+        // At the start of the next frame: every object goes and the scene is built again.
         internal static void Load()
         {
             if (next == null) return;
