@@ -176,11 +176,11 @@ namespace UnityEngine
         internal override void Remove()
         {
             if (destroyed) return;
+            destroyed = true;
             foreach (var child in transform.children.ToList()) child.gameObject.Remove();
             transform.SetParent(null);
             foreach (var c in components) c.destroyed = true;
             Engine.objects.Remove(this);
-            destroyed = true;
         }
     }
 
