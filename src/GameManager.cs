@@ -469,7 +469,7 @@ public class GameManager : MonoBehaviour
         ActivateCoinsMenu(true);
         panelContinueMenu.SetActive(true);
         continue100CoinsText.text = coinsToContinue.ToString();
-        StartCoroutine(LoseTime());
+        StartCoroutine("LoseTime");
         continueMenu = true;
     }
 

@@ -222,7 +222,7 @@ namespace UnityEngine
         internal bool awoken, started;
         internal bool Live => this && gameObject.activeInHierarchy;
 
-        internal void Call(string method, object value = null) =>
+        internal object Call(string method, object value = null) =>
             GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, value == null ? null : new[] { value }, null);
 
@@ -234,14 +234,23 @@ namespace UnityEngine
             return c;
         }
 
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var c = StartCoroutine((IEnumerator)Call(methodName));
+            c.name = methodName;
+            return c;
+        }
+
+        // As in the engine, only a coroutine started by its name stops by its name.
         public void StopCoroutine(string methodName) =>
-            Engine.routines.RemoveAll(r => r.owner == this && r.routine.GetType().Name.StartsWith("<" + methodName + ">"));
+            Engine.routines.RemoveAll(r => r.owner == this && r.name == methodName);
     }
 
     public class Coroutine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
+        internal string name;
         float wait;
 
         internal void Step()

@@ -277,6 +277,8 @@ public class JobTests
         Assert.Equal(1, Time.timeScale);
         Die();
         Assert.Equal("200", gm.continue100CoinsText.text);
+        Engine.Run(1f);
+        Assert.Equal("CONTINUE? 4", gm.countdownContinueMenu.text);
         gm.continueGameLosingCoins();
         Assert.Equal(50, gm.coins);
         Assert.False(ball.activeSelf);
