@@ -19,7 +19,7 @@ public class KillOnCollision : MonoBehaviour
 		// destroyed.
 		ContactPoint2D hit = collision.contacts[0];
 		Vector3 position = hit.point;
-		GameObject enemy = (GameObject)Instantiate(prefab, position, Quaternion.identity);
+		Instantiate(prefab, position, Quaternion.identity);
 		this.gameObject.SetActive(false);
 	}
 	public void Destroy(){
