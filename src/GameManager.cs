@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour
     public SpriteRenderer floor;
     public int targetScore = 20;
 
-    private int auxColor = 0;
+    private int colorIndex = 0;
 
     [Space(10)]
     [Header("Game Objects")]
@@ -102,7 +102,7 @@ public class GameManager : MonoBehaviour
 
     private bool dead = false;
 
-    public void isOnMenu(bool newbool)
+    public void isOnMenu(bool onMenu)
     {
         if (gameState != 0)
         {
@@ -114,8 +114,8 @@ public class GameManager : MonoBehaviour
                 skipRemoveMenu = false;
                 return;
             }
-            isPlayerOnMenu = newbool;
-            if (newbool == false)
+            isPlayerOnMenu = onMenu;
+            if (onMenu == false)
             {
                 ActivateCoinsMenu(false);
             }
@@ -383,14 +383,14 @@ public class GameManager : MonoBehaviour
         if (score > targetScore)
         {
             targetScore += 20;
-            if (auxColor > colorList.Count - 1)
+            if (colorIndex > colorList.Count - 1)
             {
                 floor.color = colorList[UnityEngine.Random.Range(0, colorList.Count)];
             }
             else
             {
-                floor.color = colorList[auxColor];
-                auxColor += 1;
+                floor.color = colorList[colorIndex];
+                colorIndex += 1;
             }
         }
     }
@@ -564,15 +564,15 @@ public class GameManager : MonoBehaviour
 
     public void ClearScreen()
     {
-        Transform[] getAllEnemias = spawwnedObjts.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < getAllEnemias.Length; i++)
+        Transform[] children = spawwnedObjts.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < children.Length; i++)
         {
-            if (getAllEnemias[i].gameObject.activeInHierarchy)
+            if (children[i].gameObject.activeInHierarchy)
             {
-                SimpleEnemyAI trans = getAllEnemias[i].GetComponent<SimpleEnemyAI>();
-                if (trans != null)
+                SimpleEnemyAI enemy = children[i].GetComponent<SimpleEnemyAI>();
+                if (enemy != null)
                 {
-                    trans.Death();
+                    enemy.Death();
                 }
             }    
         }
