@@ -450,9 +450,7 @@ public class GameManager : MonoBehaviour
 
     public void changeBallSprite(int num)
     {
-        Sprite icon;
-
-        icon = Resources.Load<Sprite>("Player" + num);
+        Sprite icon = Resources.Load<Sprite>("Player" + num);
 
         player.changeSprite(icon);
     }
@@ -464,7 +462,7 @@ public class GameManager : MonoBehaviour
 
     void onContinue()
     {
-        coinTextMenuText.text = string.Empty + coins;
+        coinTextMenuText.text = coins.ToString();
         timerContinueMenu = 5;
         ActivateCoinsMenu(true);
         panelContinueMenu.SetActive(true);
@@ -503,8 +501,8 @@ public class GameManager : MonoBehaviour
         gameState = 1;
         PM.ResetPowerUps();
         scoreTextInGame.gameObject.SetActive(false);
-        deathMenuScoreText.text = string.Empty + score;
-        deathMenuBestText.text = string.Empty + PlayerPrefs.GetInt("highscore");
+        deathMenuScoreText.text = score.ToString();
+        deathMenuBestText.text = PlayerPrefs.GetInt("highscore").ToString();
         MainMenu.SetActive(true);
         ActivateCoinsMenu(true);
         coinsGainedText.text = '+' + coinsGained.ToString();
@@ -713,7 +711,7 @@ public class GameManager : MonoBehaviour
         tempObject.transform.SetParent(canvas.transform, false);
         tempObject.transform.position = otherTransform.position;
         tempObject.transform.rotation = Quaternion.identity;
-        tempObject.gameObject.SetActive(true);
+        tempObject.SetActive(true);
     }
 
     public void OpenShopPowerUpMenu()
